@@ -228,6 +228,7 @@ namespace PublisherRibbon
                     return localizedStrings[7, localStrPos];
                 case "ja":
                     return localizedStrings[8, localStrPos];
+                case "nb":
                 case "no":
                     return localizedStrings[9, localStrPos];
                 case "pt":
@@ -280,6 +281,13 @@ namespace PublisherRibbon
 
             // Gets a reference to the ribbon defined in the CUIx file
             RibbonRoot cusRibbonRoot = cs.MenuGroup.RibbonRoot;
+
+            // The tab, its panel reference and the macro have fixed element IDs, so a second set
+            // would clash with the first: nothing is added when the tab is already there.
+            if (cusRibbonRoot.FindTab(TAB_ID) != null)
+            {
+                return;
+            }
 
             // Creates a new ribbon panel source - Publisher contained in its own tab
             RibbonPanelSourceCollection ribPanelSources = cusRibbonRoot.RibbonPanelSources;
@@ -460,8 +468,8 @@ namespace PublisherRibbon
         [LispFunction("addPublisherRibbon")]
         public ResultBuffer addPublisherRibbon(ResultBuffer args)
         {
-            // Called from LISP, this always adds a tab without the TAB_ID check, so repeated calls
-            // add more tabs. The arguments are returned unchanged as the result.
+            // Called from LISP, this adds the tab unless it is already there. The arguments are
+            // returned unchanged as the result.
             addPublisherRibbon();
 
             return args;

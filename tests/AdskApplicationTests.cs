@@ -89,20 +89,27 @@ namespace PublisherRibbon.Tests
         }
 
         [Fact]
-        public void AddPublisherRibbonAddsOneMoreTab()
+        public void AddPublisherRibbonAddsNothingWhenTabIsThere()
         {
+            Load();
+            commandLine.GetStringBuilder().Clear();
+
             Load().addPublisherRibbon();
 
-            Assert.Equal(2, PublisherTabs().Length);
+            Assert.Single(PublisherTabs());
+            Assert.Single(new CustomizationSection(MainFile).MenuGroup.MacroGroups[0].MenuMacros);
+            Assert.Equal("", commandLine.ToString());
         }
 
         [Fact]
-        public void LispFunctionAddsOneMoreTabAndReturnsItsArgument()
+        public void LispFunctionAddsTabAndReturnsItsArgument()
         {
+            ComponentManager.Ribbon = null;
             ResultBuffer args = new ResultBuffer();
 
             Assert.Same(args, Load().addPublisherRibbon(args));
-            Assert.Equal(2, PublisherTabs().Length);
+            Assert.Single(PublisherTabs());
+            Assert.Equal(Reload, commandLine.ToString());
         }
 
         [Fact]
