@@ -1,16 +1,9 @@
 using System;
-using System.IO;
-
-
-using System.Threading;
-using System.Windows.Interop;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.DatabaseServices;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Customization;
-
-using System.Media;
 
 
 namespace PublisherRibbon
