@@ -291,7 +291,7 @@ namespace PublisherRibbon
 
             // PANEL STRING - the internal name shouldn't need to be localized.
             string panelName = getLocalizedString(currCulture, (int)localStringPos.PanelString);
-            ribPanelSource.Text = panelName; ;
+            ribPanelSource.Text = panelName;
 
             // Creates a ribbon row. We add this to the ribbon panel
             RibbonRow ribRow = new RibbonRow();
@@ -403,15 +403,10 @@ namespace PublisherRibbon
                             {
                                 WorkspaceRibbonTabCollection wsWRibCol = modWSRibRoot.WorkspaceTabs;
 
-                                int count = wsWRibCol.Count;
                                 // The parent is set to this workspace's ribbon root before the
                                 // reference is added to its tab collection.
                                 tabSrc.SetParent(modWSRibRoot);
                                 wsWRibCol.Add(tabSrc); // Add tab
-
-                                count = wsWRibCol.Count;
-
-                                tabSrc = null;
                             }
                         }
 
