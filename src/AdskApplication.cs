@@ -348,7 +348,7 @@ namespace PublisherRibbon
             RibbonCommandButton ribCmd = new RibbonCommandButton(ribRow);
             ribCmd.Text = buttonName;
 
-            MacroGroup ribHackerMacroGroup;
+            MacroGroup ribMacroGroup;
             MenuMacro ribCmdMenuMacro;
 
             // Creates a new macro that is added to the macros collection of the ribbon button.
@@ -360,15 +360,15 @@ namespace PublisherRibbon
 
             // The macro goes into the first macro group of the main file, so that file must have
             // at least one macro group.
-            ribHackerMacroGroup = cs.MenuGroup.MacroGroups[0];
-            ribCmdMenuMacro = ribHackerMacroGroup.CreateMenuMacro("PublisherCommandMenu", macroText, "ID_PublisherCmdWB", toolTipText, MacroType.Any, "ldf_s.bmp", "ldf_l.bmp", "Publisher label");
+            ribMacroGroup = cs.MenuGroup.MacroGroups[0];
+            ribCmdMenuMacro = ribMacroGroup.CreateMenuMacro("PublisherCommandMenu", macroText, "ID_PublisherCmdWB", toolTipText, MacroType.Any, "ldf_s.bmp", "ldf_l.bmp", "Publisher label");
 
             ribCmd.MacroID = ribCmdMenuMacro.ElementID;
             return ribCmd;
         } // createRibbonCmdButton()
 
         //Method to add a ribbon tab source to a workspace if its available
-        public void AddTabToWorkspace(string strTabName)
+        public void AddTabToWorkspace(string strTabId)
         {
 
             try
@@ -393,20 +393,20 @@ namespace PublisherRibbon
 
                         if (modWSRibRoot != null)
                         {
-                            WSRibbonTabSourceReference tabSrc = null;
+                            WSRibbonTabSourceReference wsRibbonTabRef = null;
 
                             //Create a transient WSRibbonTabSourceReference of same tab to show tab within a workspace
-                            tabSrc = createWSRibbonTabSrcReference(strTabName, cs);
+                            wsRibbonTabRef = createWSRibbonTabSrcReference(strTabId, cs);
 
                             //Add tabs to the workspace
-                            if (tabSrc != null)
+                            if (wsRibbonTabRef != null)
                             {
                                 WorkspaceRibbonTabCollection wsWRibCol = modWSRibRoot.WorkspaceTabs;
 
                                 // The parent is set to this workspace's ribbon root before the
                                 // reference is added to its tab collection.
-                                tabSrc.SetParent(modWSRibRoot);
-                                wsWRibCol.Add(tabSrc); // Add tab
+                                wsRibbonTabRef.SetParent(modWSRibRoot);
+                                wsWRibCol.Add(wsRibbonTabRef); // Add tab
                             }
                         }
 
